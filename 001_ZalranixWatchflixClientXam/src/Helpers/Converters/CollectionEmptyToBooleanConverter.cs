@@ -1,0 +1,28 @@
+using System;
+using System.Globalization;
+using Xamarin.Forms;
+
+namespace Zalranix.Watchflix.Client.Xam.Helpers.Converters
+{
+  public class CollectionEmptyToBooleanConverter : IValueConverter
+  {
+    public object Convert(object value, Type targetType,  object parameter, CultureInfo culture)
+    {
+      // Returns true only when a second element exists; an empty or one-item list gives false.
+      if (value is System.Collections.IEnumerable collection)
+      {
+        var enumerator = collection.GetEnumerator();
+        enumerator.MoveNext();
+        return enumerator.MoveNext();
+      }
+
+      // A value that is not a collection counts as true.
+      return true;
+    }
+
+    public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+    {
+      return null;
+    }
+  }
+}

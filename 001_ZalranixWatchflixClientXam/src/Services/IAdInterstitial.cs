@@ -1,0 +1,10 @@
+namespace Zalranix.Watchflix.Client.Xam.Services
+{
+  /// <summary>
+  /// Platform service that shows a full-screen ad.
+  /// </summary>
+  public interface IAdInterstitial
+  {
+    void ShowAd();
+  }
+}
