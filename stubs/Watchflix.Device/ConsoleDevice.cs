@@ -55,6 +55,7 @@ namespace Watchflix.Device
             App = new App();
             Urls.BaseUrl = apiUrl;
             App.SendStart();
+            Attach(Shell);
             return Show();
         }
 
@@ -172,6 +173,7 @@ namespace Watchflix.Device
             {
                 ((IPageController)shown)?.SendDisappearing();
                 shown = VisiblePage();
+                Attach(shown);
                 shown.Layout(new Rectangle(Point.Zero, Xamarin.Forms.Device.Info.ScaledScreenSize));
                 ((IPageController)shown).SendAppearing();
                 foreach (var webView in Find<WebView>(shown).Where(webViews.Add))
@@ -188,6 +190,9 @@ namespace Watchflix.Device
             notes.Clear();
             return screen;
         }
+
+        // What a renderer does when it takes a page on screen: alerts and layout then go through.
+        static void Attach(Page page) => page.IsPlatformEnabled = true;
 
         /// <summary>As a web view does: Navigating (which may cancel), a plain GET, then Navigated.</summary>
         void Navigate(WebView webView, string url)

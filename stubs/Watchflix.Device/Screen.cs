@@ -33,7 +33,7 @@ namespace Watchflix.Device
             text.AppendLine("--");
             Walk(page, text);
             if (alert != null)
-                text.AppendLine("ALERT " + alert.Title + ": " + alert.Message + (alert.Accept != null ? "  [1] " + alert.Accept + "  [2] " : "  [") + alert.Cancel + "]");
+                text.AppendLine("ALERT " + alert.Title + ": " + alert.Message + (alert.Accept != null ? "  [1] " + alert.Accept + "  [2] " + alert.Cancel : "  [" + alert.Cancel + "]"));
             return text.ToString().TrimEnd();
         }
 
