@@ -8,5 +8,5 @@ dotnet build Watchflix.slnx -v q -nologo
 dotnet stubs/Watchflix.Api/bin/Debug/net10.0/Watchflix.Api.dll --urls "http://127.0.0.1:$port" >/dev/null &
 api=$!
 trap 'kill $api' EXIT
-until (echo >"/dev/tcp/127.0.0.1/$port") 2>/dev/null; do sleep 0.2; done
+until (echo >"/dev/tcp/127.0.0.1/$port") 2>/dev/null; do kill -0 $api; sleep 0.2; done
 WATCHFLIX_API_URL="http://127.0.0.1:$port" dotnet stubs/Watchflix.Device/bin/Debug/net10.0/Watchflix.Device.dll

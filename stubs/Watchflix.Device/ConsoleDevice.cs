@@ -207,6 +207,7 @@ namespace Watchflix.Device
                 return;
             }
             webUrls[webView] = url;
+            Ui.OperationStarted();
             Task.Run(async () =>
             {
                 try
@@ -217,7 +218,10 @@ namespace Watchflix.Device
                 catch (TaskCanceledException) { return WebNavigationResult.Timeout; }
                 catch (Exception) { return WebNavigationResult.Failure; }
             }).ContinueWith(t => Ui.Post(_ =>
-                ((IWebViewController)webView).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, url, t.Result)), null));
+            {
+                Ui.OperationCompleted();
+                ((IWebViewController)webView).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, url, t.Result));
+            }, null));
         }
 
         static IEnumerable<T> Find<T>(Element element) where T : Element
