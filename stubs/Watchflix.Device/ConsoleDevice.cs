@@ -220,6 +220,7 @@ namespace Watchflix.Device
             }).ContinueWith(t => Ui.Post(_ =>
             {
                 Ui.OperationCompleted();
+                if (t.Result != WebNavigationResult.Success) Note("the web page could not load " + url);
                 ((IWebViewController)webView).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, url, t.Result));
             }, null));
         }
