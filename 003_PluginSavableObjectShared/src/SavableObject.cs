@@ -113,8 +113,8 @@ namespace Plugin.SavableObject.Shared
             return result;
         }
         /// <summary>
-        /// Unlike Save and Load, the key uses typeof(T), so for a derived instance passed as a base
-        /// T the keys may differ from those written by Save.
+        /// Like Save and Load, the key uses the runtime type name, so a derived instance passed as a
+        /// base T removes the entries Save wrote for it.
         /// </summary>
         public static void Clear<T>(T value, Func<string, string> namingRule) where T : new()
         {
@@ -127,7 +127,7 @@ namespace Plugin.SavableObject.Shared
             {
                 try
                 {
-                    var propName = namingRule == null ? property.Name : namingRule(typeof(T).Name + "_" + property.Name);
+                    var propName = namingRule == null ? property.Name : namingRule(value.GetType().Name + "_" + property.Name);
                     if (property.GetCustomAttributes(typeof(IgnoreSave), false).Any())
                     {
                         continue;

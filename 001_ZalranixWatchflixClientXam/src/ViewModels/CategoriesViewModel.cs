@@ -98,18 +98,6 @@ namespace Zalranix.Watchflix.Client.Xam.ViewModels
       {
         IsRefreshing = false;
       }
-
-      // This second request runs after every refresh and replaces Items with all returned
-      // categories, including those with zero Count.
-      var featuredResult = await client.GetCategoriesAsync(null);
-      if (featuredResult.Success)
-      {
-        Items.Clear();
-        foreach (var value in featuredResult.Data)
-        {
-          Items.Add(value);
-        }
-      }
     }
   }
 }

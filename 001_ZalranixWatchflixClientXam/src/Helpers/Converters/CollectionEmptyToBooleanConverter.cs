@@ -8,11 +8,10 @@ namespace Zalranix.Watchflix.Client.Xam.Helpers.Converters
   {
     public object Convert(object value, Type targetType,  object parameter, CultureInfo culture)
     {
-      // Returns true only when a second element exists; an empty or one-item list gives false.
+      // Returns true when at least one element exists; an empty list gives false.
       if (value is System.Collections.IEnumerable collection)
       {
         var enumerator = collection.GetEnumerator();
-        enumerator.MoveNext();
         return enumerator.MoveNext();
       }
 
