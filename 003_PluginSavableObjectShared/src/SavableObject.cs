@@ -152,9 +152,10 @@ namespace Plugin.SavableObject.Shared
         private protected Func<string, string> namingRule = (name) => { return name; };
         /// <summary>
         /// Each instance gets its own settings object. The constructor below runs before a derived
-        /// constructor, so changes a derived class makes here come too late for the automatic load.
+        /// constructor, so a derived class that wants the automatic load overrides this property
+        /// with its own initializer, which is set before the check.
         /// </summary>
-        public GlobalSetting GlobalSetting { get; set; } = new GlobalSetting
+        public virtual GlobalSetting GlobalSetting { get; set; } = new GlobalSetting
         {
             LoadAutomaticly = false,
             IgnoredTypes = new List<Type>
@@ -280,12 +281,13 @@ namespace Plugin.SavableObject.Shared
             Application.Current.SavePropertiesAsync();
         }
         /// <summary>
-        /// Value types and strings are kept as raw objects; everything else, null included unless
-        /// the type is string, is stored as JSON text.
+        /// Primitive values and strings are kept as raw objects, as the platform's property store
+        /// only persists those; everything else, enums, structs and null included unless the type
+        /// is string, is stored as JSON text.
         /// </summary>
         private static bool IsDirectlyStorageSupported(object value, Type type = null)
         {
-            return value is ValueType || type == typeof(string);
+            return value != null && value.GetType().IsPrimitive || type == typeof(string);
         }
         /// <summary>
         /// Marks a property to be left out of Save, Load and Clear.

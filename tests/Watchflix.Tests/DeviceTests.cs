@@ -1,8 +1,10 @@
+using System.Collections.Specialized;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using Watchflix.Device;
 using Xamarin.Essentials;
+using Zalranix.Watchflix.Client.Xam.ViewModels;
 
 namespace Watchflix.Tests;
 
@@ -35,7 +37,11 @@ public class DeviceTests : IDisposable
     {
         var device = Start(out var screen);
         Assert.Equal(18, Items(screen).Length);
+        var offUiThread = false;
+        var dashboard = (WatchesViewModel)device.Shell.CurrentPage.BindingContext;
+        ((INotifyCollectionChanged)dashboard.Items).CollectionChanged += (s, e) => offUiThread |= Xamarin.Forms.Device.IsInvokeRequired;
         Assert.Equal(25, Items(device.Run("more")).Length);
+        Assert.False(offUiThread);
         Assert.Equal(18, Items(device.Run("pull")).Length);
 
         var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -51,6 +57,10 @@ public class DeviceTests : IDisposable
     {
         var device = Start(out _);
         Assert.Equal(new[] { "1. Action | 8", "2. Comedy | 7", "3. Drama | 9", "4. Documentary | 5" }, Items(device.Run("tab 2")));
+        var categories = (CategoriesViewModel)device.Shell.CurrentPage.BindingContext;
+        categories.RefreshCommand.Execute(false);
+        device.Run("");
+        Assert.False(categories.IsBusy);
         var titles = device.Run("tap 4");
         Assert.Contains("Title: Documentary", titles);
         Assert.Equal(5, Items(titles).Length);

@@ -11,6 +11,7 @@ public class SavableObjectTests
     {
         public string? Name { get; set; }
         public int Count { get; set; }
+        public DayOfWeek Day { get; set; }
         public List<string>? Tags { get; set; }
         [IgnoreSave] public string? Secret { get; set; }
         public Command? Run { get; set; }
@@ -29,18 +30,19 @@ public class SavableObjectTests
     }
 
     [Fact]
-    public void SaveSkipsIgnoredStoresValuesAsIsOthersAsJsonAndLoadReadsThemBack()
+    public void SaveSkipsIgnoredStoresPrimitivesAsIsOthersAsJsonAndLoadReadsThemBack()
     {
-        new Item { Name = "a", Count = 3, Tags = ["x", "y"], Secret = "s", Run = new Command(() => { }) }.Save();
+        new Item { Name = "a", Count = 3, Day = DayOfWeek.Friday, Tags = ["x", "y"], Secret = "s", Run = new Command(() => { }) }.Save();
 
         Assert.Equal("a", Stored["Item_Name"]);
         Assert.Equal(3, Stored["Item_Count"]);
+        Assert.Equal("5", Stored["Item_Day"]);
         Assert.Equal("[\"x\",\"y\"]", Stored["Item_Tags"]);
         Assert.False(Stored.ContainsKey("Item_Secret"));
         Assert.False(Stored.ContainsKey("Item_Run"));
         var loaded = new Item();
         loaded.Load();
-        Assert.Equal(("a", 3, (string?)null), (loaded.Name, loaded.Count, loaded.Secret));
+        Assert.Equal(("a", 3, DayOfWeek.Friday, (string?)null), (loaded.Name, loaded.Count, loaded.Day, loaded.Secret));
         Assert.Equal(["x", "y"], loaded.Tags!);
     }
 

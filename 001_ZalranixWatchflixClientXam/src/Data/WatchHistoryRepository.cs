@@ -42,8 +42,7 @@ namespace Zalranix.Watchflix.Client.Xam.Data
     {
       try
       {
-        await AddItemAsync(item.ConvertTo<WatchHistory>());
-        return true;
+        return await AddItemAsync(item.ConvertTo<WatchHistory>());
       }
       catch (Exception e)
       {

@@ -24,9 +24,16 @@ namespace Zalranix.Watchflix.Client.Xam.ViewModels
 
     public BaseViewModel()
     {
-      // Every instance subscribes and is never unsubscribed, so the static event keeps each view
-      // model alive.
-      Connectivity.ConnectivityChanged += (s, e) => OnConnectivityChanged();
+      // The handler holds the view model weakly and removes itself once the view model is gone,
+      // so the static event keeps no view model alive.
+      var model = new WeakReference<BaseViewModel>(this);
+      EventHandler<ConnectivityChangedEventArgs> handler = null;
+      handler = (s, e) =>
+      {
+        if (model.TryGetTarget(out var target)) target.OnConnectivityChanged();
+        else Connectivity.ConnectivityChanged -= handler;
+      };
+      Connectivity.ConnectivityChanged += handler;
     }
 
     [SavableObject.IgnoreSave]

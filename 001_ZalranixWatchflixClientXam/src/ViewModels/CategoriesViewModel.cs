@@ -97,6 +97,7 @@ namespace Zalranix.Watchflix.Client.Xam.ViewModels
       finally
       {
         IsRefreshing = false;
+        IsBusy = false;
       }
     }
   }

@@ -36,9 +36,13 @@ namespace Zalranix.Watchflix.Client.Xam.Helpers.Behaviors
           // Threshold.
           if (e.ItemIndex >= (listViewCount - Threshold).Clamp(0, listViewCount))
           {
-            // False requests the next page instead of a clean refresh.
-            if (listView.RefreshCommand.CanExecute(false))
-              listView.RefreshCommand.Execute(false);
+            // False requests the next page instead of a clean refresh; the command runs on the
+            // main thread, as it updates bound properties and the list.
+            Device.BeginInvokeOnMainThread(() =>
+            {
+              if (listView.RefreshCommand.CanExecute(false))
+                listView.RefreshCommand.Execute(false);
+            });
           }
         });
       }
