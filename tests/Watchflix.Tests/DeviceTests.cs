@@ -59,7 +59,7 @@ public class DeviceTests : IDisposable
         Assert.Equal(new[] { "1. Action | 8", "2. Comedy | 7", "3. Drama | 9", "4. Documentary | 5" }, Items(device.Run("tab 2")));
         var categories = (CategoriesViewModel)device.Shell.CurrentPage.BindingContext;
         categories.RefreshCommand.Execute(false);
-        device.Run("");
+        device.Ui.Settle(() => false);
         Assert.False(categories.IsBusy);
         var titles = device.Run("tap 4");
         Assert.Contains("Title: Documentary", titles);
