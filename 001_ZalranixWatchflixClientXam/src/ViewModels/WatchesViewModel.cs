@@ -145,10 +145,8 @@ namespace Zalranix.Watchflix.Client.Xam.ViewModels
         // Without internet the user gets an alert and no ad, history entry or navigation.
         if (!HasInternetConnection)
         {
-          {
-            await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(Texts.Error, Texts.NoInternet, "OK");
-            return;
-          }
+          await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(Texts.Error, Texts.NoInternet, "OK");
+          return;
         }
 
         await ItemTappedAsync(parameter);
